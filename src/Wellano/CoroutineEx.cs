@@ -70,6 +70,8 @@ namespace Wellano
 
         public void Restart()
         {
+            Stop();
+            Start();
         }
 
         public CoroutineState GetState()

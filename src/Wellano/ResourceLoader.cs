@@ -29,7 +29,7 @@ namespace Wellano
             // LoadAll is synchronous. The coroutine finishes without yielding a frame.
             var requestArray = Resources.LoadAll(URL, typeof(T));
 
-            Array.ConvertAll(requestArray, input => (T)input);
+            this.asset = (TArray)(object)Array.ConvertAll(requestArray, input => (T)input);
 
             yield break;
         }
@@ -43,6 +43,11 @@ namespace Wellano
         {
             if (this.asset != null)
             {
+                foreach (var each in this.asset)
+                {
+                    Resources.UnloadAsset((UnityEngine.Object)each);
+                }
+                this.asset = default(TArray);
             }
         }
     }

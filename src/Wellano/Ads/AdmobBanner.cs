@@ -70,7 +70,7 @@ namespace Wellano.Ads {
             float height = bannerView.GetHeightInPixels();
             int offsetX = Screen.width;
             int offsetY = Screen.height;
-            bannerView.SetPosition(320, 50);
+            bannerView.SetPosition(x, y);
         }
 
         /// <summary>

@@ -1,0 +1,11 @@
+namespace Wellano
+{
+    public interface IBehaviour
+    {
+        bool IsReady();
+
+        bool IsNotReady();
+
+        BehaviourState GetCurrentBehaviourState();
+    }
+}

@@ -1,0 +1,6 @@
+namespace Wellano
+{
+    public interface ICastBehaviourElement
+    {
+    }
+}

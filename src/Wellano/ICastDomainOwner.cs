@@ -1,0 +1,7 @@
+namespace Wellano
+{
+    public interface ICastDomainOwner
+    {
+        ICastDomain GetDomain();
+    }
+}

@@ -1,0 +1,11 @@
+namespace Wellano
+{
+    public interface ISemiSingletonDomain : ICastDomain
+    {
+        void SetSemiSingletonMode(SemiSingletonMode semiSingletonMode);
+
+        SemiSingletonMode GetSemiSingletonMode();
+
+        bool IsBehaviourState(BehaviourState behaviourState);
+    }
+}

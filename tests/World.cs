@@ -1,0 +1,60 @@
+using System;
+using System.Collections;
+using System.IO;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>Drives the stand-in world: a fresh start per test, frames, and waits.</summary>
+static class World
+{
+    public const float FrameSeconds = 1f / 60f;
+
+    /// <summary>Destroys everything from the last test and points the saves at a new folder.</summary>
+    public static void Start()
+    {
+        Player.Reset();
+        Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "milarel-tests", Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(Application.persistentDataPath);
+    }
+
+    public static GameObject Boot() => UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Boot"));
+
+    public static void Frames(int count)
+    {
+        for (var i = 0; i < count; i++)
+        {
+            Player.Frame(FrameSeconds);
+        }
+    }
+
+    public static void Seconds(float seconds) => Frames((int)Math.Ceiling(seconds / FrameSeconds));
+
+    /// <summary>Runs frames until the condition holds; fails after the given seconds of game time.</summary>
+    public static void Until(Func<bool> condition, float seconds = 10f, int sleepMilliseconds = 0)
+    {
+        for (var elapsed = 0f; !condition(); elapsed += FrameSeconds)
+        {
+            Assert.True(elapsed < seconds, "timed out waiting");
+            Player.Frame(FrameSeconds);
+            if (sleepMilliseconds > 0)
+            {
+                System.Threading.Thread.Sleep(sleepMilliseconds);
+            }
+        }
+    }
+
+    /// <summary>Runs the routine as a coroutine on a new object, for yield instructions under test.</summary>
+    public static MonoBehaviour Run(IEnumerator routine)
+    {
+        var host = new GameObject("TestCoroutine").AddComponent<CoroutineHost>();
+        host.StartCoroutine(routine);
+        return host;
+    }
+
+    public class CoroutineHost : MonoBehaviour
+    {
+    }
+}
