@@ -15,7 +15,8 @@ public class WellanoServiceTests
     static AdmobDomain BootReady()
     {
         World.Start();
-        World.Boot();
+        // The services alone: the game, which would show the banner, is kept from starting.
+        World.Boot().transform.Find("GameFacilitator").gameObject.SetActive(false);
         World.Until(() => SemiSingletonContainer.ContainGateway<IGlobalData>() && Seco.Get<IGlobalData>().IsReady());
         return (AdmobDomain)Seco.Get<IAdmob>().GetDomain();
     }

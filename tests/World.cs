@@ -1,6 +1,8 @@
 using System;
 using System.Collections;
 using System.IO;
+using System.Linq;
+using Milarel.Common;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
@@ -21,6 +23,19 @@ static class World
     }
 
     public static GameObject Boot() => UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Boot"));
+
+    /// <summary>Boots as the host does and runs until the title menu is on screen.</summary>
+    public static MilarelGameFacilitator Title()
+    {
+        Host.Boot();
+        Until(() => Host.Show().Contains("TrialButton"));
+        return Facilitator;
+    }
+
+    public static MilarelGameFacilitator Facilitator => Player.Objects.Select(g => g.GetComponent<MilarelGameFacilitator>()).First(f => f != null);
+
+    /// <summary>Runs host commands, one a line, and gives back what they print.</summary>
+    public static string Do(params string[] commands) => string.Concat(commands.Select(Host.Execute));
 
     public static void Frames(int count)
     {

@@ -209,7 +209,7 @@ namespace UnityEngine
         internal object Call(string method)
         {
             var info = Lifecycle.Find(GetType(), method);
-            return info?.Invoke(this, null);
+            return info?.Invoke(this, BindingFlags.DoNotWrapExceptions, null, null, null);
         }
     }
 

@@ -224,7 +224,7 @@ namespace UnityEngine.StandIn
             {
                 fields = serialized[type] = Hierarchy(type)
                     .SelectMany(t => t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    .Where(f => !f.IsInitOnly && !f.IsNotSerialized && !typeof(Delegate).IsAssignableFrom(f.FieldType)
+                    .Where(f => !f.IsInitOnly && !typeof(Delegate).IsAssignableFrom(f.FieldType)
                         && (f.IsPublic || f.IsDefined(typeof(SerializeField), false)))
                     .ToArray();
             }
@@ -263,7 +263,7 @@ namespace UnityEngine.StandIn
                     return listCopy;
             }
             var type = value.GetType();
-            if (type.IsValueType || !type.IsDefined(typeof(SerializableAttribute), false))
+            if (type.IsValueType || type == typeof(string) || !type.IsDefined(typeof(SerializableAttribute), false))
             {
                 return value;
             }

@@ -1,7 +1,7 @@
 using DG.Tweening;
 using Milarel.Common;
 using static Milarel.LocalMasterData.RunStageTable;
-using Milarel.LocalSaveData.Data.UserScore;
+using static Milarel.LocalSaveData.Data.UserScore;
 using Milarel.Scene.MarathonDetailScene;
 using Milarel.Scene.StageSelectScene;
 using Milarel.UI.RunScene.Controller;

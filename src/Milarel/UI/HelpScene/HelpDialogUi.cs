@@ -1,6 +1,6 @@
 using System;
 using Milarel.Components.GraphicImage;
-using Milarel.LocalMasterData.HelpTable;
+using static Milarel.LocalMasterData.HelpTable;
 using RenmeTra.UI;
 using Wellano;
 using Wellano.Ads;

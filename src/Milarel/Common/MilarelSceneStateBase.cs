@@ -1,0 +1,8 @@
+namespace Milarel.Common
+{
+	using RenmeTra.FsmSystem.State;
+
+	public abstract class MilarelSceneStateBase : StateBase
+	{
+	}
+}

@@ -1,0 +1,9 @@
+namespace Milarel.Scene.MarathonDetailScene
+{
+	using Milarel.Common;
+
+	public class MarathonDetailScene : MilarelSceneBase
+	{
+		public static string ScenePrefabPath = "Scene/MarathonDetailScene";
+	}
+}
