@@ -6,6 +6,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using RenmeTra.UI;
+using Run.Components.Run.Player;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.StandIn;
@@ -53,7 +54,12 @@ public static class Host
                     }
                     break;
                 case "tap":
-                    Find<Button>(words[1]).onClick.Invoke();
+                    var button = Find<Button>(words[1]);
+                    if (!button.interactable)
+                    {
+                        return "not interactable: " + words[1] + "\n";
+                    }
+                    button.onClick.Invoke();
                     break;
                 case "press":
                     Find<IPointerDownHandler>(words[1]).OnPointerDown(Pointer());
@@ -91,7 +97,8 @@ public static class Host
         return found != null ? found : throw new InvalidOperationException("not on screen: " + name);
     }
 
-    /// <summary>The active UI, one object a line, indented under its parent, with texts, buttons and sliders.</summary>
+    /// <summary>The active UI, one object a line, indented under its parent, with texts, buttons and sliders;
+    /// then the player's position and state during a run.</summary>
     public static string Show()
     {
         var text = new StringBuilder();
@@ -104,6 +111,10 @@ public static class Host
                     Show(ui, 0, text);
                 }
             }
+        }
+        foreach (var player in Player.Objects.Select(g => g.GetComponent<RunPlayer>()).Where(p => p != null))
+        {
+            text.Append("Player ").Append(player.transform.position).Append(' ').Append(player.AnimationState).Append('\n');
         }
         return text.ToString();
     }

@@ -91,7 +91,7 @@ public class TitleTests
     [InlineData("TrialButton", PlayModes.Trial, CourseGroups.TenSeconds)]
     [InlineData("TrainingButton", PlayModes.Training, CourseGroups.TenSeconds)]
     [InlineData("OneSecondsRunButton", PlayModes.Trial, CourseGroups.OneSeconds)]
-    public void MenuSetsThePlayModeHidesTheBannerAndFadesOut(string button, PlayModes playMode, CourseGroups courseGroup)
+    public void MenuSetsThePlayModeHidesTheBannerAndFadesOutToTheStageSelect(string button, PlayModes playMode, CourseGroups courseGroup)
     {
         World.Start();
         SaveScores(ClearAllTenSecondsStages);
@@ -104,7 +104,7 @@ public class TitleTests
         Assert.Equal(courseGroup, facilitator.playModeSettings.CourseGroup);
         Assert.False(banner.IsShown);
         Assert.DoesNotContain("MessageDialogUI", World.Do("wait 0.1", "show"));
-        Assert.StartsWith("FadeImage", World.Do("wait 0.5", "show"));
+        World.Until(() => Host.Show().Contains("StageSelectUi"));
     }
 
     [Fact]
