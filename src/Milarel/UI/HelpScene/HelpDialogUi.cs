@@ -150,8 +150,8 @@ namespace Milarel.UI.HelpScene
 		{
 			if (null != helpImage.sprite)
 			{
-				helpImage.sprite = null;
 				Resources.UnloadAsset(helpImage.sprite);
+				helpImage.sprite = null;
 			}
 		}
 		
