@@ -15,15 +15,15 @@ using Xunit;
 
 public class RunTests
 {
-    static RunHandler Handler => Player.Objects.Select(g => g.GetComponent<RunHandler>()).Last(h => h != null);
+    internal static RunHandler Handler => Player.Objects.Select(g => g.GetComponent<RunHandler>()).Last(h => h != null);
 
-    static RunPlayer Runner => Handler.Player;
+    internal static RunPlayer Runner => Handler.Player;
 
-    static float Clock => float.Parse(Player.Objects.Last(g => g.name == "TimeLimitText").GetComponent<Text>().text, CultureInfo.InvariantCulture);
+    internal static float Clock => float.Parse(Player.Objects.Last(g => g.name == "TimeLimitText").GetComponent<Text>().text, CultureInfo.InvariantCulture);
 
-    static AdmobDomain Ads => (AdmobDomain)Seco.Get<IAdmob>().GetDomain();
+    internal static AdmobDomain Ads => (AdmobDomain)Seco.Get<IAdmob>().GetDomain();
 
-    static bool Showing(string name) => Host.Show().Contains(name);
+    internal static bool Showing(string name) => Host.Show().Contains(name);
 
     /// <summary>From a fresh title, through the mode and the stage select, to the run under way.</summary>
     public static void StartStage(string modeButton, string stageButton, Action<UserScore> save = null)
@@ -39,7 +39,7 @@ public class RunTests
         World.Do("tap " + modeButton, "wait 0.5", "tap " + stageButton, "wait 1.5");
     }
 
-    static void MoveRight() => World.Do("press MoveArea 100 1500", "drag MoveArea 400 1500");
+    internal static void MoveRight() => World.Do("press MoveArea 100 1500", "drag MoveArea 400 1500");
 
     /// <summary>Runs right, jumps over the enemy and reaches the continue dialog.</summary>
     static void ClearStage1()
@@ -176,13 +176,7 @@ public class RunTests
     [Fact]
     public void OneSecondsStageHasAOneSecondLimit()
     {
-        StartStage("OneSecondsRunButton", "Stage1", score =>
-        {
-            for (var id = 1; id <= 3; id++)
-            {
-                score.UpdateScore(new UserScore.ScoresData { RunStageId = id, ClearedInTrial = true, BestTimeInTrial = 5f });
-            }
-        });
+        StartStage("OneSecondsRunButton", "Stage1", TitleTests.ClearAllTenSecondsStages);
         Assert.Equal("OneSeconds01", Handler.Stage.name);
         Assert.InRange(Clock, 0.5f, 1f);
         World.Until(() => Showing("FailureUi"), 2f);

@@ -23,7 +23,7 @@ public class TitleTests
         score.Save();
     }
 
-    static void ClearAllTenSecondsStages(UserScore score)
+    internal static void ClearAllTenSecondsStages(UserScore score)
     {
         for (var id = 1; id <= 3; id++)
         {

@@ -101,12 +101,7 @@ namespace Milarel.Scene.ConfigScene
 		{
 			public override void OnEnterState (object parameter)
 			{
-				var scene = GetScene<ConfigScene> ();
-
-				scene.MilarelGameFacilitator.FadeModule.FadeOut (delegate
-				{
-					scene.MilarelGameFacilitator.StartScene (TitleScene.TitleScene.ScenePrefabPath);
-				});
+				LeaveScene (null, TitleScene.TitleScene.ScenePrefabPath);
 			}
 
 			public override void OnExitState ()

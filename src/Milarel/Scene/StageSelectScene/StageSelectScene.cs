@@ -46,8 +46,6 @@ namespace Milarel.Scene.StageSelectScene
 		{
 			StageSelectScene scene;
 
-			bool leaving;
-
 			public override void OnEnterState (object parameter)
 			{
 				scene = GetScene<StageSelectScene> ();
@@ -60,34 +58,17 @@ namespace Milarel.Scene.StageSelectScene
 
 			void OnSelectStage (RunStageTable.Data stageData)
 			{
-				Leave (scene.MilarelGameFacilitator.sounds.Ok, RunScene.RunScene.ScenePrefabPath, new RunScene.RunScene.SceneParameter { StageData = stageData });
+				LeaveScene (scene.MilarelGameFacilitator.sounds.Ok, RunScene.RunScene.ScenePrefabPath, new RunScene.RunScene.SceneParameter { StageData = stageData });
 			}
 
 			void OnClickBack ()
 			{
-				Leave (scene.MilarelGameFacilitator.sounds.Cancel, TitleScene.TitleScene.ScenePrefabPath, null);
+				LeaveScene (scene.MilarelGameFacilitator.sounds.Cancel, TitleScene.TitleScene.ScenePrefabPath);
 			}
 
 			public override void OnPressBackKey ()
 			{
 				OnClickBack ();
-			}
-
-			/// <summary>
-			/// Only the first choice counts: the scene fades out and the next one starts.
-			/// </summary>
-			void Leave (AudioClip se, string nextScenePrefabPath, object nextSceneParameter)
-			{
-				if (leaving)
-				{
-					return;
-				}
-				leaving = true;
-				scene.MilarelGameFacilitator.GetAudioManager ().PlaySe (se);
-				scene.MilarelGameFacilitator.FadeModule.FadeOut (() =>
-				{
-					scene.MilarelGameFacilitator.StartScene (nextScenePrefabPath, nextSceneParameter);
-				});
 			}
 
 			public override void OnExitState ()

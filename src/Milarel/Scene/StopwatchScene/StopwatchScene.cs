@@ -31,12 +31,7 @@ namespace Milarel.Scene.StopwatchScene
 		{
 			public override void OnEnterState (object parameter)
 			{
-				var scene = GetScene<StopwatchScene> ();
-
-				scene.MilarelGameFacilitator.FadeModule.FadeOut (delegate
-				{
-					scene.MilarelGameFacilitator.StartScene (TitleScene.TitleScene.ScenePrefabPath);
-				});
+				LeaveScene (null, TitleScene.TitleScene.ScenePrefabPath);
 			}
 
 			public override void OnExitState ()
