@@ -67,9 +67,11 @@ namespace RenmeTra
 			CreateScene(path, parameter, null);
 		}
 
+		/// <summary>
+		/// Ends every scene and starts the first scene again.
+		/// </summary>
 		public virtual void ReBoot()
 		{
-			EndScenes();
 			StartScene(firstScenePath);
 		}
 

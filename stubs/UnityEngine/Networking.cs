@@ -38,8 +38,6 @@ namespace UnityEngine.Networking
 
         public bool isHttpError { get; private set; }
 
-        public long responseCode { get; private set; }
-
         public UnityWebRequestAsyncOperation SendWebRequest() => new UnityWebRequestAsyncOperation { task = Send() };
 
         async Task Send()
@@ -48,8 +46,7 @@ namespace UnityEngine.Networking
             {
                 using (var response = await client.GetAsync(url))
                 {
-                    responseCode = (long)response.StatusCode;
-                    isHttpError = responseCode >= 400;
+                    isHttpError = (int)response.StatusCode >= 400;
                     if (!isHttpError)
                     {
                         downloadHandler.data = await response.Content.ReadAsByteArrayAsync();

@@ -37,10 +37,6 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
         {
-            if (original is ScriptableObject asset)
-            {
-                return (T)(Object)Prefabs.CopyAsset(asset);
-            }
             var source = original as GameObject ?? (original as Component).gameObject;
             var copy = Prefabs.Clone(source, parent, worldPositionStays, out var map);
             return original is GameObject ? (T)(Object)copy : (T)map[original];
@@ -157,8 +153,6 @@ namespace UnityEngine
             return default;
         }
 
-        public T GetComponentInChildren<T>() => GetComponentsInChildren<T>().FirstOrDefault();
-
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
             var found = new List<T>();
@@ -191,8 +185,6 @@ namespace UnityEngine
         public T GetComponent<T>() => gameObject.GetComponent<T>();
 
         public T GetComponentInParent<T>() => gameObject.GetComponentInParent<T>();
-
-        public T GetComponentInChildren<T>() => gameObject.GetComponentInChildren<T>();
 
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => gameObject.GetComponentsInChildren<T>(includeInactive);
     }

@@ -1,7 +1,6 @@
 // Stand-in for Unity's Resources and prefab serialization: prefabs and settings are JSON files under Resources/,
 // art and sound are blank placeholder files (DESIGN.md, "Prefabs and settings as data").
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -17,8 +16,6 @@ namespace UnityEngine
         static readonly string[] extensions = { ".json", ".png", ".wav" };
 
         static string Root => Path.Combine(AppContext.BaseDirectory, "Resources");
-
-        public static Object Load(string path) => Load(path, typeof(Object));
 
         public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
 
@@ -174,11 +171,10 @@ namespace UnityEngine.StandIn
                     }
                     return type.IsEnum ? Enum.Parse(type, text) : text;
                 case JsonValueKind.Array:
-                    var elementType = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
-                    var items = value.EnumerateArray().Select(v => Read(v, elementType, root)).ToArray();
-                    var array = Array.CreateInstance(elementType, items.Length);
+                    var items = value.EnumerateArray().Select(v => Read(v, type.GetElementType(), root)).ToArray();
+                    var array = Array.CreateInstance(type.GetElementType(), items.Length);
                     Array.Copy(items, array, items.Length);
-                    return type.IsArray ? array : Activator.CreateInstance(type, array);
+                    return array;
                 case JsonValueKind.Object:
                     var instance = Activator.CreateInstance(type);
                     SetFields(instance, value, root);
@@ -254,13 +250,6 @@ namespace UnityEngine.StandIn
                         copy.SetValue(Copy(array.GetValue(i), map), i);
                     }
                     return copy;
-                case IList list when value.GetType().IsGenericType:
-                    var listCopy = (IList)Activator.CreateInstance(value.GetType());
-                    foreach (var item in list)
-                    {
-                        listCopy.Add(Copy(item, map));
-                    }
-                    return listCopy;
             }
             var type = value.GetType();
             if (type.IsValueType || type == typeof(string) || !type.IsDefined(typeof(SerializableAttribute), false))
@@ -270,14 +259,6 @@ namespace UnityEngine.StandIn
             var instance = Activator.CreateInstance(type);
             CopyFields(value, instance, map);
             return instance;
-        }
-
-        internal static ScriptableObject CopyAsset(ScriptableObject asset)
-        {
-            var copy = (ScriptableObject)Activator.CreateInstance(asset.GetType());
-            CopyFields(asset, copy, new Dictionary<object, Object>());
-            copy.name = asset.name;
-            return copy;
         }
 
         /// <summary>Copies an object and its children into the world, then wakes them as Instantiate does.</summary>

@@ -13,10 +13,6 @@ namespace UnityEngine
 
         public Transform parent { get; private set; }
 
-        public int childCount => children.Count;
-
-        public Transform GetChild(int index) => children[index];
-
         public Vector3 position
         {
             get => parent == null ? localPosition : parent.position + localPosition;
