@@ -28,11 +28,11 @@ public static class Host
         }
     }
 
-    public static void Boot()
+    public static GameObject Boot()
     {
         Screen.width = 1080;
         Screen.height = 1920;
-        UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Boot"));
+        return UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Boot"));
     }
 
     /// <summary>Runs one command; what it prints comes back as text.</summary>

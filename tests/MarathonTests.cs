@@ -23,9 +23,7 @@ public class MarathonTests
     static void StartMarathon(Action<UserScore> save)
     {
         World.Start();
-        var score = SaveData.CreateInstance<UserScore>();
-        save(score);
-        score.Save();
+        World.SaveScores(save);
         World.Title();
         World.Do("tap MarathonButton", "wait 0.5");
     }

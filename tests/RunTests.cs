@@ -31,9 +31,7 @@ public class RunTests
         World.Start();
         if (save != null)
         {
-            var score = SaveData.CreateInstance<UserScore>();
-            save(score);
-            score.Save();
+            World.SaveScores(save);
         }
         World.Title();
         World.Do("tap " + modeButton, "wait 0.5", "tap " + stageButton, "wait 1.5");

@@ -23,12 +23,7 @@ public class ScreenTests
 
     static T View<T>(string name) where T : UnityEngine.Object => UnityEngine.Object.Instantiate(Resources.Load<T>("UI/" + name));
 
-    static void SaveClearedMarathon()
-    {
-        var score = SaveData.CreateInstance<UserScore>();
-        score.MarathonScore.Cleared = true;
-        score.Save();
-    }
+    static void SaveClearedMarathon() => World.SaveScores(score => score.MarathonScore.Cleared = true);
 
     static void Click(Component view, string path) => view.transform.Find(path).GetComponent<Button>().onClick.Invoke();
 

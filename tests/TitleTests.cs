@@ -16,13 +16,6 @@ public class TitleTests
 {
     static string SavePath(string name) => Path.Combine(Application.persistentDataPath, name + ".json");
 
-    static void SaveScores(Action<UserScore> change)
-    {
-        var score = SaveData.CreateInstance<UserScore>();
-        change(score);
-        score.Save();
-    }
-
     internal static void ClearAllTenSecondsStages(UserScore score)
     {
         for (var id = 1; id <= 3; id++)
@@ -74,7 +67,7 @@ public class TitleTests
     public void ClearingTheStagesAndTheMarathonUnlocksTheirModes()
     {
         World.Start();
-        SaveScores(ClearAllTenSecondsStages);
+        World.SaveScores(ClearAllTenSecondsStages);
         World.Title();
         var show = Host.Show();
         Assert.DoesNotContain("OneSecondsRunButton [button]\n    Lock", show);
@@ -82,7 +75,7 @@ public class TitleTests
         Assert.Contains("TenSecondsClockButton [button]\n    Lock", show);
 
         World.Start();
-        SaveScores(score => score.MarathonScore.Cleared = true);
+        World.SaveScores(score => score.MarathonScore.Cleared = true);
         World.Title();
         Assert.DoesNotContain("TenSecondsClockButton [button]\n    Lock", Host.Show());
     }
@@ -94,7 +87,7 @@ public class TitleTests
     public void MenuSetsThePlayModeHidesTheBannerAndFadesOutToTheStageSelect(string button, PlayModes playMode, CourseGroups courseGroup)
     {
         World.Start();
-        SaveScores(ClearAllTenSecondsStages);
+        World.SaveScores(ClearAllTenSecondsStages);
         var facilitator = World.Title();
         var banner = ((AdmobDomain)Seco.Get<IAdmob>().GetDomain()).admobBanner.bannerView;
         World.Until(() => banner.IsShown);

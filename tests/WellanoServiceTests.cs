@@ -16,7 +16,7 @@ public class WellanoServiceTests
     {
         World.Start();
         // The services alone: the game, which would show the banner, is kept from starting.
-        World.Boot().transform.Find("GameFacilitator").gameObject.SetActive(false);
+        Host.Boot().transform.Find("GameFacilitator").gameObject.SetActive(false);
         World.Until(() => SemiSingletonContainer.ContainGateway<IGlobalData>() && Seco.Get<IGlobalData>().IsReady());
         return (AdmobDomain)Seco.Get<IAdmob>().GetDomain();
     }
@@ -31,7 +31,7 @@ public class WellanoServiceTests
     public void ServicesStartFromBootAndAnswerThroughSeco()
     {
         World.Start();
-        World.Boot();
+        Host.Boot();
         var ready = new bool[1];
         World.Run(Flag(Seco.WaitReady<IGlobalData>(), ready));
         World.Until(() => ready[0]);

@@ -3,6 +3,8 @@ using System.Collections;
 using System.IO;
 using System.Linq;
 using Milarel.Common;
+using Milarel.LocalSaveData;
+using Milarel.LocalSaveData.Data;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
@@ -22,7 +24,13 @@ static class World
         Directory.CreateDirectory(Application.persistentDataPath);
     }
 
-    public static GameObject Boot() => UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Boot"));
+    /// <summary>Writes a score save made by the change, as the game would have saved it.</summary>
+    public static void SaveScores(Action<UserScore> change)
+    {
+        var score = SaveData.CreateInstance<UserScore>();
+        change(score);
+        score.Save();
+    }
 
     /// <summary>Boots as the host does and runs until the title menu is on screen.</summary>
     public static MilarelGameFacilitator Title()
