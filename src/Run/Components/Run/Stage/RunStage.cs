@@ -34,7 +34,12 @@ namespace Run.Components.Run.Stage
 
         public IEnumerable<Rect> Grounds => grounds.Select(ground => new Rect(ground.x + transform.position.x, ground.y + transform.position.y, ground.width, ground.height));
 
-        public TrapBase[] Traps => GetComponentsInChildren<TrapBase>();
+        public TrapBase[] Traps { get; private set; }
+
+        private void Awake()
+        {
+            Traps = GetComponentsInChildren<TrapBase>();
+        }
 
         /// <summary>
         /// The middle of the goal's top.
