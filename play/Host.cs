@@ -1,4 +1,4 @@
-// The console host: starts the game and plays Unity's part (frames, taps, pointers, tilt, the back key,
+// The console host: starts the game and plays Unity's part (frames, taps, pointers, sliders, tilt, the back key,
 // and a text view of the screen), one command a line from standard input.
 using System;
 using System.Globalization;
@@ -69,6 +69,9 @@ public static class Host
                     break;
                 case "release":
                     Find<IPointerUpHandler>(words[1]).OnPointerUp(Pointer());
+                    break;
+                case "slide":
+                    Find<Slider>(words[1]).value = Number(2);
                     break;
                 case "tilt":
                     Input.acceleration = new Vector3(Number(1), Number(2), Number(3));

@@ -89,6 +89,8 @@ public class HelperTests
     {
         Assert.Equal("[Wellano.Noah,Wellano.GlobalData]", new ExecutionOrderAfter("Core", typeof(Noah), typeof(GlobalData)).ToString());
         Assert.Equal("[]", new ExecutionOrderBefore("Core").ToString());
+        Assert.Equal("[]", new ExecutionOrderFirst("Core", 0).ToString());
+        Assert.Equal("[]", new ExecutionOrderLast("Core").ToString());
     }
 
     [Fact]

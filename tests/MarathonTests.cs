@@ -29,7 +29,7 @@ public class MarathonTests
     }
 
     /// <summary>With the pad held right, jumps before each obstacle of the course until the condition holds.</summary>
-    static void Drive(Func<bool> until) => World.Until(() =>
+    internal static void Drive(Func<bool> until) => World.Until(() =>
     {
         if (until())
         {
@@ -140,6 +140,17 @@ public class MarathonTests
         // Back to level in the air, then a new start at another tilt takes that tilt as level.
         World.Do("tilt 0.5 -0.866 0", "release JumpArea 900 1500", "wait 1", "tilt 0.7 -0.7 0", "tap PauseButton", "tap RetryButton", "wait 2");
         Assert.Equal(0f, x());
+    }
+
+    [Fact]
+    public void GyroRunnerStopsOnceTheRunEnds()
+    {
+        var x = StartRun(ControllTypes.Gyro);
+        World.Do("tilt -0.5 -0.866 0", "wait 0.2", "press JumpArea 900 1500", "tilt -1 0 0");
+        World.Until(() => Showing("FailureUi"));
+        var stopped = x();
+        World.Do("wait 0.5");
+        Assert.Equal(stopped, x());
     }
 
     [Fact]

@@ -141,6 +141,17 @@ public class RunTests
     }
 
     [Fact]
+    public void NextStageAfterTheLastCourseEndsTheRun()
+    {
+        StartStage("TrialButton", "Stage3");
+        MoveRight();
+        MarathonTests.Drive(() => Showing("ContinueDialogUi"));
+        World.Do("tap CloseFirstButton", "tap NextStageButton");
+        World.Until(() => Runner.AnimationState == RunPlayer.AnimationStates.DisAppearance);
+        World.Until(() => Showing("StageSelectUi") && !Showing("FadeImage"));
+    }
+
+    [Fact]
     public void PauseFreezesTheRunAndClosesRetriesOrFinishes()
     {
         StartStage("TrialButton", "Stage1");
@@ -178,5 +189,15 @@ public class RunTests
         Assert.Equal("OneSeconds01", Handler.Stage.name);
         Assert.InRange(Clock, 0.5f, 1f);
         World.Until(() => Showing("FailureUi"), 2f);
+    }
+
+    [Fact]
+    public void LandingOnTopOfTheGoalClearsTheStage()
+    {
+        StartStage("OneSecondsRunButton", "Stage1", TitleTests.ClearAllTenSecondsStages);
+        World.Do("press MoveArea 100 1500", "drag MoveArea 400 1500", "wait 0.25", "press JumpArea 900 1500", "wait 0.9",
+            "release MoveArea 400 1500", "release JumpArea 900 1500");
+        World.Until(() => Showing("ContinueDialogUi"));
+        Assert.Contains("\"CLEAR!\"", Host.Show());
     }
 }

@@ -70,8 +70,7 @@ public class ScreenTests
         var show = World.Do("tap ConfigButton", "wait 1", "show");
         Assert.Contains("BgmVolumeSlider [slider 40]\n  BgmVolumeNumber \"40\"\n  SeVolumeSlider [slider 50]", show);
 
-        Active("BgmVolumeSlider").GetComponent<Slider>().value = 25;
-        Active("SeVolumeSlider").GetComponent<Slider>().value = 75;
+        World.Do("slide BgmVolumeSlider 25", "slide SeVolumeSlider 75");
         Assert.Equal(0.25f, audio.GetComponent<AudioSource>().volume);
         Assert.Equal(0.75f, audio.transform.Find("Se").GetComponent<AudioSource>().volume);
         Assert.Contains("BgmVolumeNumber \"25\"", Host.Show());
@@ -126,6 +125,8 @@ public class ScreenTests
 
         var cancelable = View<CancelableMessageDialogUI>("CancelableMessageDialogUI");
         cancelable.Setup("T", "M");
+        Assert.True(cancelable.EnableCloseButton);
+        Assert.True(cancelable.EnableCancelButton);
         Assert.Equal("T", cancelable.transform.Find("Content/TitleArea/TitleText").GetComponent<Text>().text);
         Assert.Equal("M", cancelable.transform.Find("Content/MessageText").GetComponent<Text>().text);
         var panel = cancelable.transform.Find("UiControlDisablePanel").gameObject;

@@ -12,7 +12,7 @@ namespace Wellano
 
         public string Category { get; private set; }
 
-        public Type[] Dependencies { get; protected set; }
+        public Type[] Dependencies { get; protected set; } = Type.EmptyTypes;
 
         /// <summary>
         /// Comma-separated full names with no spaces, e.g. "[NS.A,NS.B]" for two dependencies.

@@ -1095,9 +1095,14 @@ namespace Milarel.Scene.RunScene
 			{
 				scene = GetScene<RunScene>();
 
-				// This result is not checked for null here; on the last stage the next stage's
-				// data may be null.
 				var nextCourse = FindNextCourse(scene.acceptedSceneParameter.StageData.RunStageId);
+
+				// After the last course of the group there is none: the run ends as Finish does.
+				if (nextCourse == null)
+				{
+					scene.MilarelGameFacilitator.FadeModule.FadeIn(() => scene.SendEvent("Finish"));
+					return;
+				}
 
 				RunScene.SceneParameter sceneParameter = new RunScene.SceneParameter();
 				sceneParameter.StageData = nextCourse;

@@ -77,6 +77,7 @@ namespace Run.Components.Run.Player
         public void StopMove()
         {
             movingDirectionX = 0f;
+            AdditionalMovingDirectionX = 0f;
         }
 
         public void AcceptMovingDirectionX(float directionX)
