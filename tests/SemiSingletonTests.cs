@@ -69,6 +69,26 @@ public class SemiSingletonTests
         }
     }
 
+    public class TestSingleton : SingletonBehaviour<TestSingleton>
+    {
+        protected override void AwakeInternal()
+        {
+        }
+
+        protected override IEnumerator WarmUp()
+        {
+            yield break;
+        }
+
+        protected override void StartInternal()
+        {
+        }
+
+        protected override void OnDestroyInternal()
+        {
+        }
+    }
+
     static TestBehaviour Create(SemiSingletonMode mode)
     {
         TestBehaviour.Mode = mode;
@@ -105,6 +125,21 @@ public class SemiSingletonTests
         Assert.False(SemiSingletonContainer.ContainGateway<ITestGateway>());
         var error = Assert.Throws<InvalidOperationException>(() => Seco.Get<ITestGateway>());
         Assert.Contains(nameof(ITestGateway), error.Message);
+    }
+
+    [Fact]
+    public void ASingletonsDuplicateIsRefusedAndLeavesTheFirstRegistered()
+    {
+        World.Start();
+        var first = new GameObject("First").AddComponent<TestSingleton>();
+        var duplicate = new GameObject("Duplicate").AddComponent<TestSingleton>();
+        Assert.Same(first, TestSingleton.I);
+        UnityEngine.Object.Destroy(duplicate.gameObject);
+        World.Frames(1);
+        Assert.Same(first, TestSingleton.I);
+        UnityEngine.Object.Destroy(first.gameObject);
+        World.Frames(1);
+        Assert.Null(TestSingleton.I);
     }
 
     [Fact]

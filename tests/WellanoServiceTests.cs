@@ -71,7 +71,7 @@ public class WellanoServiceTests
     }
 
     [Fact]
-    public void TextureLoaderDownloadsAndLeavesNullOn404()
+    public void TextureLoaderDownloadsAndReportsA404WithNull()
     {
         BootReady();
         var probe = new TcpListener(IPAddress.Loopback, 0);
@@ -95,6 +95,9 @@ public class WellanoServiceTests
                 context.Response.Close();
             }
         }) { IsBackground = true }.Start();
+        var log = new System.IO.StringWriter();
+        var console = System.Console.Out;
+        System.Console.SetOut(log);
         try
         {
             var found = Seco.Get<INoah>().Load($"http://127.0.0.1:{port}/a.png", new TextureLoader());
@@ -102,9 +105,11 @@ public class WellanoServiceTests
             World.Until(() => found.IsReady() && missing.IsReady(), sleepMilliseconds: 5);
             Assert.Equal(image, found.GetResource().bytes);
             Assert.Null(missing.GetResource());
+            Assert.Contains("Error: HTTP/1.1 404 Not Found", log.ToString());
         }
         finally
         {
+            System.Console.SetOut(console);
             server.Stop();
         }
     }
@@ -163,6 +168,15 @@ public class WellanoServiceTests
         World.Until(() => done[0]);
         Assert.Equal(AdState.LookSuccess, admob.GetAdStateCurrent(AdType.Interstitial));
 
+        // A load that fails after the show request ends the view instead of waiting forever.
+        done[0] = false;
+        World.Run(Flag(admob.ShowInterstitial(), done));
+        var interstitial = ((AdmobDomain)admob.GetDomain()).admobInterstitial;
+        interstitial.interstitial.Destroy();
+        interstitial.OnFailedToLoad(interstitial.interstitial, new AdFailedToLoadEventArgs());
+        World.Until(() => done[0]);
+        Assert.Equal(AdState.LookFailed, admob.GetAdStateCurrent());
+
         done[0] = false;
         World.Run(Flag(admob.LoadRewardBasedVideo(), done));
         World.Until(() => done[0]);
@@ -170,6 +184,7 @@ public class WellanoServiceTests
         done[0] = false;
         World.Run(Flag(admob.ShowRewardBasedVideo(), done));
         World.Until(() => done[0]);
+        World.Frames(2);
         Assert.Equal(AdState.LookSuccess, admob.GetAdStateCurrent(AdType.RewardBasedVideo));
 
         Assert.Throws<KeyNotFoundException>(() => admob.GetAdStateCurrent(AdType.Banner));

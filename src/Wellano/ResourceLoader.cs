@@ -97,14 +97,16 @@ namespace Wellano
         public override IEnumerator Load(string URL)
         {
             // GetTexture attaches a DownloadHandlerTexture, which the cast below relies on.
-            var www = UnityWebRequestTexture.GetTexture(URL);
+            using var www = UnityWebRequestTexture.GetTexture(URL);
             yield return www.SendWebRequest();
 
             if (www.isNetworkError )
             {
+                Debug.LogError(www.error);
             }
             else if ( www.isHttpError )
             {
+                Debug.LogError(www.error);
             }
             else
             {

@@ -53,8 +53,12 @@ namespace Wellano
         {
             OnDestroyInternal();
 
-            // Cleared so a later scene can register a new instance.
-            I = null;
+            // Cleared so a later scene can register a new instance; a duplicate leaves the first
+            // one registered.
+            if (I == this)
+            {
+                I = null;
+            }
         }
 
         protected abstract void OnDestroyInternal();

@@ -21,7 +21,7 @@ namespace UnityEngine.Networking
         public override bool isDone => task.IsCompleted;
     }
 
-    public class UnityWebRequest
+    public class UnityWebRequest : System.IDisposable
     {
         static readonly HttpClient client = new HttpClient();
         readonly string url;
@@ -38,6 +38,8 @@ namespace UnityEngine.Networking
 
         public bool isHttpError { get; private set; }
 
+        public string error { get; private set; }
+
         public UnityWebRequestAsyncOperation SendWebRequest() => new UnityWebRequestAsyncOperation { task = Send() };
 
         async Task Send()
@@ -47,17 +49,22 @@ namespace UnityEngine.Networking
                 using (var response = await client.GetAsync(url))
                 {
                     isHttpError = (int)response.StatusCode >= 400;
+                    error = isHttpError ? $"HTTP/1.1 {(int)response.StatusCode} {response.ReasonPhrase}" : null;
                     if (!isHttpError)
                     {
                         downloadHandler.data = await response.Content.ReadAsByteArrayAsync();
                     }
                 }
             }
-            catch (HttpRequestException)
+            catch (HttpRequestException e)
             {
                 isNetworkError = true;
+                error = e.Message;
             }
         }
+
+        /// <summary>Releases the downloaded data, as Unity frees the native handler.</summary>
+        public void Dispose() => downloadHandler.data = null;
     }
 
     public static class UnityWebRequestTexture

@@ -113,6 +113,10 @@ namespace Wellano.Ads {
             // If the state is already Ready, Load sends nothing and the wait below passes without
             // a new load.
             Load();
+            // A wait still running from an earlier call is stopped, so Hide can stop the only one.
+            if (coroutineShowAsync != null) {
+                domain.GetBehaviour().StopCoroutine(coroutineShowAsync);
+            }
             coroutineShowAsync = ShowAsyncInternal();
             // The handle is kept so Hide can stop this coroutine.
             domain.GetBehaviour().StartCoroutine(coroutineShowAsync);

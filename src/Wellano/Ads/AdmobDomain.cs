@@ -25,6 +25,14 @@ namespace Wellano.Ads
                 admobBanner.Clear();
                 admobBanner = null;
             }
+            // Views from an earlier awake are destroyed before the slots are rebuilt.
+            foreach (var rectangles in new[] { admobFirstRectangles, admobTrapRectangles, admobSecondRectangles })
+            {
+                foreach (var rectangle in rectangles ?? new AdmobBanner[0])
+                {
+                    rectangle?.Clear();
+                }
+            }
             // There are two slots per rectangle kind. The gateway picks a slot using the index
             // from IGlobalData.
             admobFirstRectangles = new AdmobBanner[2];

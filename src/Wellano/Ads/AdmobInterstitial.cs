@@ -86,10 +86,17 @@ namespace Wellano.Ads
 
         private IEnumerator ShowAsyncInternal()
         {
-            // Failed never satisfies this wait, so after a load failure the coroutine does not
-            // reach Show.
-            yield return WaitReady();
-            Show();
+            // A load failure ends the view as LookFailed without Show, so WaitFinishLooking
+            // completes.
+            yield return new WaitUntil(() => adStateCurrent == AdState.Ready || adStateCurrent == AdState.Failed);
+            if (adStateCurrent == AdState.Failed)
+            {
+                adStateCurrent = AdState.LookFailed;
+            }
+            else
+            {
+                Show();
+            }
             coroutineShowAsync = null;
         }
 

@@ -82,8 +82,17 @@ namespace Wellano.Ads
 
         private IEnumerator ShowAsyncInternal()
         {
-            yield return WaitReady();
-            Show();
+            // A load failure ends the view as LookFailed without Show, so WaitFinishLooking
+            // completes.
+            yield return new WaitUntil(() => adStateCurrent == AdState.Ready || adStateCurrent == AdState.Failed);
+            if (adStateCurrent == AdState.Failed)
+            {
+                adStateCurrent = AdState.LookFailed;
+            }
+            else
+            {
+                Show();
+            }
             coroutineShowAsync = null;
         }
 
@@ -124,11 +133,14 @@ namespace Wellano.Ads
             adStateCurrent = AdState.Loading;
         }
         /// <summary>
-        /// Closing ends the view as LookFailed. Only OnRewarded sets LookSuccess.
+        /// Closing ends the view as LookFailed unless OnRewarded has already set LookSuccess.
         /// </summary>
         private void OnClosed(object sender, EventArgs args)
         {
-            adStateCurrent = AdState.LookFailed;
+            if (adStateCurrent != AdState.LookSuccess)
+            {
+                adStateCurrent = AdState.LookFailed;
+            }
         }
         private void OnRewarded(object sender, Reward args)
         {

@@ -204,7 +204,7 @@ namespace Milarel.Scene.TitleScene
 				}
 				
 				// Scores must load before the unlock checks below read userScoreData; on a load
-				// error it stays null, and those checks would then throw.
+				// error SaveDataLoadError has no transition, so it throws to the error scene first.
 				LoadUserScoreData ();
 				LoadUserConfigData ();
 

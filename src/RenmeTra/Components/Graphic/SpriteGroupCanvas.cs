@@ -30,6 +30,8 @@ public class SpriteGroupCanvas : MonoBehaviour {
 	private MeshRenderer meshRenderer;
 	private MeshFilter meshFilter;
 	private Color beforeColor = Color.white;
+	private Material createdMaterial;
+	private Mesh createdMesh;
 
 	/// <summary>
 	/// This cache is static and shared by every canvas. Entries are keyed by instance id and are
@@ -226,10 +228,10 @@ public class SpriteGroupCanvas : MonoBehaviour {
 		// A material is created on demand with the default sprite shader, so drawing works on a
 		// renderer that has none assigned.
 		if (this.MeshRenderer.sharedMaterial == null) {
-			this.MeshRenderer.sharedMaterial = new Material(Shader.Find("Sprites/Default"));
+			this.MeshRenderer.sharedMaterial = this.createdMaterial = new Material(Shader.Find("Sprites/Default"));
 		}
 		if (this.MeshFilter.sharedMesh == null) {
-			this.MeshFilter.sharedMesh = new Mesh();
+			this.MeshFilter.sharedMesh = this.createdMesh = new Mesh();
 		}
 	}
 
@@ -238,6 +240,9 @@ public class SpriteGroupCanvas : MonoBehaviour {
 		this.acceptedSpriteElements = null;
 		// Disposing any one canvas empties the shared cache for all canvases.
 		spritVerticesCaches.Clear();
+		// Only what Initialize created is destroyed; an assigned material or mesh stays.
+		Destroy(this.createdMaterial);
+		Destroy(this.createdMesh);
 		this.meshFilter = null;
 		this.meshRenderer = null;
 	}
