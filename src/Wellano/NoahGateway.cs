@@ -17,8 +17,7 @@ namespace Wellano
             }
             else
             {
-                var res = new ResourceHandle<T>(uri, loader);
-                rHandle = res;
+                rHandle = new ResourceHandle<T>(uri, loader);
                 domain.rHandleDict.Add(uri, rHandle);
             }
 

@@ -18,17 +18,8 @@ namespace GoogleMobileAds.Api
 
     public class AdSize
     {
-        public static readonly AdSize Banner = new AdSize(320, 50);
-        public static readonly AdSize MediumRectangle = new AdSize(300, 250);
-
-        public AdSize(int width, int height)
-        {
-            Width = width;
-            Height = height;
-        }
-
-        public int Width { get; }
-        public int Height { get; }
+        public static readonly AdSize Banner = new AdSize();
+        public static readonly AdSize MediumRectangle = new AdSize();
     }
 
     public class AdRequest
@@ -59,12 +50,10 @@ namespace GoogleMobileAds.Api
 
     public class BannerView
     {
-        readonly AdSize size;
         bool destroyed, loaded, visible = true;
 
         public BannerView(string adUnitId, AdSize adSize, AdPosition position)
         {
-            size = adSize;
             Position = position;
         }
 
@@ -98,10 +87,6 @@ namespace GoogleMobileAds.Api
         }
 
         public void SetPosition(int x, int y) => PixelPosition = (x, y);
-
-        public float GetWidthInPixels() => size.Width;
-
-        public float GetHeightInPixels() => size.Height;
     }
 
     public class InterstitialAd

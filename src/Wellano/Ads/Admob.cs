@@ -2,7 +2,7 @@ using System.Collections;
 
 namespace Wellano.Ads
 {
-    [ExecutionOrderAfter("Core", new System.Type[] { typeof(Wellano.Noah) })]
+    [ExecutionOrderAfter(WellanoDef.CORE_EXECUTION_ORDER_KEY, new System.Type[] { typeof(Wellano.Noah) })]
     public class Admob : SemiSingletonBehaviour<Admob, AdmobDomain, AdmobGateway>
     {
         protected override void AwakeSemiSingleton()

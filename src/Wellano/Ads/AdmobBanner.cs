@@ -66,10 +66,6 @@ namespace Wellano.Ads {
         }
 
         public void SetPosition(int x, int y) {
-            float width = bannerView.GetWidthInPixels();
-            float height = bannerView.GetHeightInPixels();
-            int offsetX = Screen.width;
-            int offsetY = Screen.height;
             bannerView.SetPosition(x, y);
         }
 

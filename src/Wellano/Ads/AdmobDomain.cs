@@ -102,9 +102,7 @@ namespace Wellano.Ads
         /// </summary>
         public AdRequest CreateAdRequest()
         {
-            AdRequest.Builder builder = new AdRequest.Builder();
-            AdRequest ret = builder.Build();
-            return ret;
+            return new AdRequest.Builder().Build();
         }
 
         private string GetAppId()

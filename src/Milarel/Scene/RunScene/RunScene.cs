@@ -655,10 +655,9 @@ namespace Milarel.Scene.RunScene
 					// ゴールに触れた
 					StageClear();
 				}
-				else if (trapBase is Run.Components.Run.Stage.Trap.EnemyTrap)
+				else if (trapBase is Run.Components.Run.Stage.Trap.EnemyTrap enemyTrap)
 				{
 					// 敵に触れた
-					var enemyTrap = (Run.Components.Run.Stage.Trap.EnemyTrap)trapBase;
 					switch (enemyTrap.EnemyType)
 					{
 						case Run.Components.Run.Stage.Trap.EnemyTrap.EnemyTypes.Fire:

@@ -198,7 +198,7 @@ namespace Milarel.Scene.TitleScene
 				// reuses the same instance.
 				if (scene.titleUi == null)
 				{
-					scene.titleUi = GameObject.Instantiate (scene.titleUiPrefab) as TitleUi;
+					scene.titleUi = GameObject.Instantiate (scene.titleUiPrefab);
 					scene.AddUI (scene.titleUi, MilarelUICanvas.InContentLayers.ContentLayer);
 					scene.titleUi.Closed ();
 				}
